@@ -1,0 +1,235 @@
+using FetchAndProcess.Config;
+using FetchAndProcess.QueuMgr;
+using log4net;
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Threading;
+using FetchAndProcess.Models;
+namespace FetchAndProcess.FetcherAndProcessor
+{
+    public class DataProcessManager
+    {
+        /// <summary>
+        /// Only static members are used, so no instance is ever created.
+        /// </summary>
+        private DataProcessManager() { }
+        const string interfaceStr = "FetchAndProcess.Models.ProcessInterface";
+        const string reportSummaryInterfaceStr = "FetchAndProcess.Models.ReportSummaryIntf";
+        static AppConfig _appConfig { get; set; }
+        static readonly ILog log = log4net.LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+
+        static CountdownEvent _countdown = null;
+
+        /// <summary>
+        /// Kicks off threads to process the data
+        /// </summary>
+        /// <param name="appCfg">App Config</param>
+        public static void kickOffProcessingData(AppConfig appCfg)
+        {
+            // Clears the counter from any earlier run before the loop starts.
+            _countdown = null;
+            _appConfig = appCfg;
+            ProcessQueuedRequests();
+
+        }
+
+        /// <summary>
+        /// Process the Queued Up Requests , 
+        /// 1. Dequeue work items; on the end marker wait for all running threads and run the end game
+        /// 2. otherwise spawn a thread to ProcessQueuedWorkItemThreadFunction for the dequeued item
+        /// </summary>
+        private static void ProcessQueuedRequests()
+        {
+            log.DebugFormat("Starting Processing Thread");
+            _countdown = null;
+            // Only the end marker leaves this loop; a null dequeue just tries again.
+            while (true)
+            {
+                QueueWorkItem w = QueueManager.Dequeue();
+                if (w != null)
+                {
+                    if (w.cmdType == QUEUE_WORK_ITEM_TYPE.PROCESS_END)
+                    {
+                        log.InfoFormat(" Completed  Processing All Work Items .. Waiting For Threads to finish ..");
+
+                        // The event is null when the end marker arrives before any item was
+                        // dispatched, and then there is nothing to wait for.
+                        if (_countdown != null)
+                            _countdown.Wait();
+                        log.InfoFormat("  .. Processing Threads Done Their Job, Let us Kick off End Game ");
+                        ProcessEndOfTheGame();
+                        return;
+                    }
+                    if (_countdown == null)
+                    {
+                        // The first item is covered by the initial count of 1, so it does not call
+                        // AddCount.
+                        _countdown = new CountdownEvent(1);
+                    }
+                    else
+                    {
+                        // A CountdownEvent that has reached zero rejects AddCount, so once every
+                        // earlier item has signalled, a new event is created for the next batch
+                        // instead of adding to the spent one.
+                        if (_countdown.CurrentCount == 0)
+                        {
+                            _countdown = new CountdownEvent(1);
+                        }
+                        else
+                        {
+                            // Each queued item adds exactly one count, and its worker signals
+                            // exactly once, so Wait returns only after every item dispatched so
+                            // far has finished.
+                            _countdown.AddCount();
+                        }
+                    }
+                    ThreadPool.QueueUserWorkItem(new WaitCallback(ProcessQueuedWorkItemThreadFunction), w);
+                }
+
+            }
+        }
+
+        /// <summary>
+        /// Runs every processor configured for the fetcher of the queued item on its raw data
+        /// </summary>
+        /// <param name="args">The queued work item</param>
+        private static void ProcessQueuedWorkItemThreadFunction(object args)
+        {
+            QueueWorkItem q = args as QueueWorkItem;
+
+            var Zconfig = q.ConfigRecord;
+
+            FetcherConfigBaseRec s2XConfig = Zconfig as FetcherConfigBaseRec;
+            if (s2XConfig == null)
+            {
+                log.WarnFormat("Config Record Missing for QueueItem {0}", q.uniqueID.ToString());
+                // Every early return must signal once; if it did not, the count would never reach
+                // zero and the wait on the end marker would block forever.
+                if (_countdown != null)
+                {
+                    _countdown.Signal();
+                }
+                return;
+            }
+
+            var raw = q.ResultRecord;
+            if (raw == null)
+            {
+                log.WarnFormat("Raw Carwled Data  Record Missing for QueueItem {0}", q.uniqueID.ToString());
+                if (_countdown != null)
+                {
+                    _countdown.Signal();
+                }
+                return;
+            }
+
+            log.DebugFormat(" Processing Jobs for : {0}", s2XConfig.FetcherName);
+            List<ProcessorRecord> procList = _appConfig.getProcesserListAssociatedWithFetcher(s2XConfig.FetcherName);
+            if (procList == null)
+            {
+                log.WarnFormat(" Processers Missing for Fetcher : {0}", s2XConfig.FetcherName);
+                if (_countdown != null)
+                {
+                    _countdown.Signal();
+                }
+                return;
+            }
+
+            // An empty list runs nothing, and the item is still signalled below.
+            foreach (var a in procList)
+            {
+                Type[] AssemblyTypes = null;
+                Assembly a1 = null;
+                var dll = a.AssemblyDllName;
+                try
+                {
+                    // Loading is repeated for every processor on every item; a failed load skips
+                    // only that processor.
+                    a1 = Assembly.LoadFrom(dll);
+                }
+                catch (Exception ex)
+                {
+                    log.FatalFormat("Unable to Load DLL : {0} : {1}", dll, ex.Message);
+                    continue;
+                }
+                if (a1 == null)
+                {
+                    continue;
+                }
+                AssemblyTypes = a1.GetTypes();
+                for (int index = 0; index < AssemblyTypes.Length; ++index)
+                {
+                    // Processor classes are found by the full name of their interface, so a class
+                    // counts only if it implements the type with exactly this name.
+                    if (AssemblyTypes[index] != null && AssemblyTypes[index].IsClass && AssemblyTypes[index].GetInterface(interfaceStr) != null)
+                    {
+                        // A new instance is created per matching class for every work item, which
+                        // needs a public parameterless constructor; state does not carry over
+                        // between items through this object.
+                        ProcessInterface d = System.Activator.CreateInstance(AssemblyTypes[index]) as ProcessInterface;
+                        log.DebugFormat("Processor : Dynamically Invoking compute() on {0} Class of {1}", AssemblyTypes[index].FullName, q.uniqueID.ToString());
+                        d.processrawData(s2XConfig.FetcherName, raw, a.processorConfig);
+                        log.DebugFormat("Processor : Processed data from {0} @ work Item ID  {1} ", s2XConfig.FetcherName, q.uniqueID.ToString());
+                    }
+                }
+            }
+            if (_countdown != null)
+            {
+                _countdown.Signal();
+            }
+        }
+
+
+        private static void ProcessEndOfTheGame()
+        {
+            log.DebugFormat(" Processing End Game  Now for every configured active processor ...");
+            // The end game walks fetchers, not distinct processors, so a processor shared by
+            // several fetchers is asked for its summary once per fetcher.
+            foreach(var a in _appConfig.FetcherRecords)
+            {
+                List<ProcessorRecord> procList = _appConfig.getProcesserListAssociatedWithFetcher(a.FetcherName);
+                if (procList == null)
+                {
+                    log.WarnFormat(" Processers Missing for Fetcher : {0}", a.FetcherName);
+                    continue ;
+                }
+                log.DebugFormat(" Processing End game for Processors associated with Fetcher : {0}", a.FetcherName);
+                foreach (var a2 in procList)
+                {
+
+                    Type[] AssemblyTypes = null;
+                    Assembly a1 = null;
+
+                    var dll = a2.AssemblyDllName;
+
+                    try
+                    {
+                        a1 = Assembly.LoadFrom(dll);
+                    }
+                    catch (Exception ex)
+                    {
+                        log.DebugFormat("End Game :  Unable to Load DLL : {0} : {1}", dll, ex.Message);
+                        continue;
+                    }
+                    if (a1 == null)
+                    {
+                        continue;
+                    }
+                    AssemblyTypes = a1.GetTypes();
+                    for (int index = 0; index < AssemblyTypes.Length; ++index)
+                    {
+                        if (AssemblyTypes[index] != null && AssemblyTypes[index].IsClass && AssemblyTypes[index].GetInterface(reportSummaryInterfaceStr) != null)
+                        {
+                            ReportSummaryIntf d = System.Activator.CreateInstance(AssemblyTypes[index]) as ReportSummaryIntf;
+                            log.DebugFormat("End game ......Dynamically Invoking compute() on {0} ", AssemblyTypes[index].FullName);
+                            var cfgFile = a2.ProcessConfigFile;
+                            d.reportSummary();
+                        }
+                    }
+                }
+
+            }
+        }
+    }
+}
