@@ -71,17 +71,14 @@ namespace FetchAndProcess.FetcherAndProcessor
                     {
                         // A CountdownEvent that has reached zero rejects AddCount, so once every
                         // earlier item has signalled, a new event is created for the next batch
-                        // instead of adding to the spent one.
-                        if (_countdown.CurrentCount == 0)
+                        // instead of adding to the spent one. TryAddCount checks and adds in one
+                        // step, so a worker signalling the last count in between cannot make it throw.
+                        // Each queued item adds exactly one count, and its worker signals
+                        // exactly once, so Wait returns only after every item dispatched so
+                        // far has finished.
+                        if (!_countdown.TryAddCount())
                         {
                             _countdown = new CountdownEvent(1);
-                        }
-                        else
-                        {
-                            // Each queued item adds exactly one count, and its worker signals
-                            // exactly once, so Wait returns only after every item dispatched so
-                            // far has finished.
-                            _countdown.AddCount();
                         }
                     }
                     ThreadPool.QueueUserWorkItem(new WaitCallback(ProcessQueuedWorkItemThreadFunction), w);
@@ -169,7 +166,16 @@ namespace FetchAndProcess.FetcherAndProcessor
                         // between items through this object.
                         ProcessInterface d = System.Activator.CreateInstance(AssemblyTypes[index]) as ProcessInterface;
                         log.DebugFormat("Processor : Dynamically Invoking compute() on {0} Class of {1}", AssemblyTypes[index].FullName, q.uniqueID.ToString());
-                        d.processrawData(s2XConfig.FetcherName, raw, a.processorConfig);
+                        try
+                        {
+                            d.processrawData(s2XConfig.FetcherName, raw, a.processorConfig);
+                        }
+                        catch (Exception ex)
+                        {
+                            // A failing processor skips only this item, which is still signalled below.
+                            log.FatalFormat("Processor {0} failed on work Item ID {1} : {2}", AssemblyTypes[index].FullName, q.uniqueID.ToString(), ex.Message);
+                            continue;
+                        }
                         log.DebugFormat("Processor : Processed data from {0} @ work Item ID  {1} ", s2XConfig.FetcherName, q.uniqueID.ToString());
                     }
                 }

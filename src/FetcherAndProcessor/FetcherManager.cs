@@ -118,7 +118,17 @@ namespace FetchAndProcess.FetcherAndProcessor
                     FetcherInterface fetcherObj = Activator.CreateInstance(type) as FetcherInterface;
 
                     log.DebugFormat("Fetcher : Dynamically Invoking compute() on {0} ", type.FullName);
-                    rawDataFromCrawler = fetcherObj.crawlForData(fetchRecord);
+                    try
+                    {
+                        rawDataFromCrawler = fetcherObj.crawlForData(fetchRecord);
+                    }
+                    catch (Exception e)
+                    {
+                        // A failed crawl queues no work item, and still signals once.
+                        log.FatalFormat("Fetcher {0} failed : {1}", fetchRecord.FetcherName, e.Message);
+                        _countdown.Signal();
+                        return;
+                    }
                     // Only the first matching class in the assembly is used; if none matches, a
                     // null raw result is still queued.
                     break;
@@ -126,6 +136,11 @@ namespace FetchAndProcess.FetcherAndProcessor
 
                 /* Store this Raw Data along with Fetcher Configuration Record in workItemQueue */
                 QueueManager.EnqueueWorkItem(fetchRecord, rawDataFromCrawler);
+                _countdown.Signal();
+            }
+            else
+            {
+                // No queue to put a result in: signal so the countdown still reaches zero.
                 _countdown.Signal();
             }
         }

@@ -28,7 +28,7 @@ namespace FetchAndProcess.QueuMgr
                 _itemsQueue.Enqueue(item);
             }
             // Set after releasing the lock; the auto-reset event wakes one waiting reader, which
-            // then rechecks Count under the lock.
+            // then rechecks Count under the lock and passes the wake-up on while items remain.
             _wh.Set();
         }
 
@@ -43,6 +43,12 @@ namespace FetchAndProcess.QueuMgr
                     if (_itemsQueue.Count > 0)
                     {
                         T outData = _itemsQueue.Dequeue();
+                        // Two Sets may have fallen into one wake-up, so an item left behind wakes
+                        // the next reader.
+                        if (_itemsQueue.Count > 0)
+                        {
+                            _wh.Set();
+                        }
                         return outData;
                     }
                 }

@@ -52,7 +52,7 @@ namespace FetchAndProcess.Tests
         }
 
         [Fact]
-        public void kickOffProcessingData_SkipsItemsWithoutRecordOrDataAndStillRunsTheEndGame()
+        public void kickOffProcessingData_SkipsItemsWithoutRecordOrDataOrThatAProcessorFailsOnAndStillRunsTheEndGame()
         {
             AppConfig cfg = new AppConfig(TestFiles.Config("<Fetchers>"
                 + $"<Fetcher name='procA' type='TextFile' file='unused'/>"
@@ -61,6 +61,7 @@ namespace FetchAndProcess.Tests
 
             QueueManager.EnqueueWorkItem(null, new[] { "no record" });
             QueueManager.EnqueueWorkItem(rec, null);
+            QueueManager.EnqueueWorkItem(rec, "not lines");
             QueueManager.EnqueueWorkItem(rec, new[] { "one two", "three" });
             QueueManager.EnqueueWorkItem(rec, new[] { "four" });
             QueueManager.EnqueueEndOfWork();
@@ -70,13 +71,14 @@ namespace FetchAndProcess.Tests
         }
 
         [Fact]
-        public void Pipeline_WithAFetcherNoProcessorIsTiedToAndATypeWithoutBinary_StillRunsTheEndGame()
+        public void Pipeline_WithAFetcherNoProcessorIsTiedToATypeWithoutBinaryAndAFailingFetcher_StillRunsTheEndGame()
         {
             string text = TestFiles.Text("lone.txt", "some words here\n");
             AppConfig cfg = new AppConfig(TestFiles.Config("<Fetchers>"
                 + $"<Fetcher name='loneA' type='TextFile' file='{text}'/>"
                 + $"<Fetcher name='loneUntied' type='TextFile' file='{text}'/>"
                 + $"<Fetcher name='loneMissing' type='NoSuchType' file='{text}'/>"
+                + "<Fetcher name='loneUnreadable' type='TextFile' file='/nonexistent/lone.txt'/>"
                 + "</Fetchers><Processors><Processor name='counts' type='WordCount' fetchers='loneA'/></Processors>"));
 
             string output = TestFiles.Run(() =>
