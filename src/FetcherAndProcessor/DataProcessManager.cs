@@ -95,10 +95,8 @@ namespace FetchAndProcess.FetcherAndProcessor
         {
             QueueWorkItem q = args as QueueWorkItem;
 
-            var Zconfig = q.ConfigRecord;
-
-            FetcherConfigBaseRec s2XConfig = Zconfig as FetcherConfigBaseRec;
-            if (s2XConfig == null)
+            FetcherConfigBaseRec fetchRecord = q.ConfigRecord as FetcherConfigBaseRec;
+            if (fetchRecord == null)
             {
                 log.WarnFormat("Config Record Missing for QueueItem {0}", q.uniqueID.ToString());
                 // Every early return must signal once; if it did not, the count would never reach
@@ -121,11 +119,11 @@ namespace FetchAndProcess.FetcherAndProcessor
                 return;
             }
 
-            log.DebugFormat(" Processing Jobs for : {0}", s2XConfig.FetcherName);
-            List<ProcessorRecord> procList = _appConfig.getProcesserListAssociatedWithFetcher(s2XConfig.FetcherName);
+            log.DebugFormat(" Processing Jobs for : {0}", fetchRecord.FetcherName);
+            List<ProcessorRecord> procList = _appConfig.getProcesserListAssociatedWithFetcher(fetchRecord.FetcherName);
             if (procList == null)
             {
-                log.WarnFormat(" Processers Missing for Fetcher : {0}", s2XConfig.FetcherName);
+                log.WarnFormat(" Processers Missing for Fetcher : {0}", fetchRecord.FetcherName);
                 if (_countdown != null)
                 {
                     _countdown.Signal();
@@ -134,27 +132,27 @@ namespace FetchAndProcess.FetcherAndProcessor
             }
 
             // An empty list runs nothing, and the item is still signalled below.
-            foreach (var a in procList)
+            foreach (var procRec in procList)
             {
                 Type[] AssemblyTypes = null;
-                Assembly a1 = null;
-                var dll = a.AssemblyDllName;
+                Assembly assemblyRef = null;
+                var dll = procRec.AssemblyDllName;
                 try
                 {
                     // Loading is repeated for every processor on every item; a failed load skips
                     // only that processor.
-                    a1 = Assembly.LoadFrom(dll);
+                    assemblyRef = Assembly.LoadFrom(dll);
                 }
                 catch (Exception ex)
                 {
                     log.FatalFormat("Unable to Load DLL : {0} : {1}", dll, ex.Message);
                     continue;
                 }
-                if (a1 == null)
+                if (assemblyRef == null)
                 {
                     continue;
                 }
-                AssemblyTypes = a1.GetTypes();
+                AssemblyTypes = assemblyRef.GetTypes();
                 for (int index = 0; index < AssemblyTypes.Length; ++index)
                 {
                     // Processor classes are found by the full name of their interface, so a class
@@ -164,11 +162,11 @@ namespace FetchAndProcess.FetcherAndProcessor
                         // A new instance is created per matching class for every work item, which
                         // needs a public parameterless constructor; state does not carry over
                         // between items through this object.
-                        ProcessInterface d = System.Activator.CreateInstance(AssemblyTypes[index]) as ProcessInterface;
+                        ProcessInterface processorObj = System.Activator.CreateInstance(AssemblyTypes[index]) as ProcessInterface;
                         log.DebugFormat("Processor : Dynamically Invoking compute() on {0} Class of {1}", AssemblyTypes[index].FullName, q.uniqueID.ToString());
                         try
                         {
-                            d.processrawData(s2XConfig.FetcherName, raw, a.processorConfig);
+                            processorObj.processrawData(fetchRecord.FetcherName, raw, procRec.processorConfig);
                         }
                         catch (Exception ex)
                         {
@@ -176,7 +174,7 @@ namespace FetchAndProcess.FetcherAndProcessor
                             log.FatalFormat("Processor {0} failed on work Item ID {1} : {2}", AssemblyTypes[index].FullName, q.uniqueID.ToString(), ex.Message);
                             continue;
                         }
-                        log.DebugFormat("Processor : Processed data from {0} @ work Item ID  {1} ", s2XConfig.FetcherName, q.uniqueID.ToString());
+                        log.DebugFormat("Processor : Processed data from {0} @ work Item ID  {1} ", fetchRecord.FetcherName, q.uniqueID.ToString());
                     }
                 }
             }
@@ -192,45 +190,45 @@ namespace FetchAndProcess.FetcherAndProcessor
             log.DebugFormat(" Processing End Game  Now for every configured active processor ...");
             // The end game walks fetchers, not distinct processors, so a processor shared by
             // several fetchers is asked for its summary once per fetcher.
-            foreach(var a in _appConfig.FetcherRecords)
+            foreach(var fetchRecord in _appConfig.FetcherRecords)
             {
-                List<ProcessorRecord> procList = _appConfig.getProcesserListAssociatedWithFetcher(a.FetcherName);
+                List<ProcessorRecord> procList = _appConfig.getProcesserListAssociatedWithFetcher(fetchRecord.FetcherName);
                 if (procList == null)
                 {
-                    log.WarnFormat(" Processers Missing for Fetcher : {0}", a.FetcherName);
+                    log.WarnFormat(" Processers Missing for Fetcher : {0}", fetchRecord.FetcherName);
                     continue ;
                 }
-                log.DebugFormat(" Processing End game for Processors associated with Fetcher : {0}", a.FetcherName);
-                foreach (var a2 in procList)
+                log.DebugFormat(" Processing End game for Processors associated with Fetcher : {0}", fetchRecord.FetcherName);
+                foreach (var procRec in procList)
                 {
 
                     Type[] AssemblyTypes = null;
-                    Assembly a1 = null;
+                    Assembly assemblyRef = null;
 
-                    var dll = a2.AssemblyDllName;
+                    var dll = procRec.AssemblyDllName;
 
                     try
                     {
-                        a1 = Assembly.LoadFrom(dll);
+                        assemblyRef = Assembly.LoadFrom(dll);
                     }
                     catch (Exception ex)
                     {
                         log.DebugFormat("End Game :  Unable to Load DLL : {0} : {1}", dll, ex.Message);
                         continue;
                     }
-                    if (a1 == null)
+                    if (assemblyRef == null)
                     {
                         continue;
                     }
-                    AssemblyTypes = a1.GetTypes();
+                    AssemblyTypes = assemblyRef.GetTypes();
                     for (int index = 0; index < AssemblyTypes.Length; ++index)
                     {
                         if (AssemblyTypes[index] != null && AssemblyTypes[index].IsClass && AssemblyTypes[index].GetInterface(reportSummaryInterfaceStr) != null)
                         {
-                            ReportSummaryIntf d = System.Activator.CreateInstance(AssemblyTypes[index]) as ReportSummaryIntf;
+                            ReportSummaryIntf summaryObj = System.Activator.CreateInstance(AssemblyTypes[index]) as ReportSummaryIntf;
                             log.DebugFormat("End game ......Dynamically Invoking compute() on {0} ", AssemblyTypes[index].FullName);
-                            var cfgFile = a2.ProcessConfigFile;
-                            d.reportSummary();
+                            var cfgFile = procRec.ProcessConfigFile;
+                            summaryObj.reportSummary();
                         }
                     }
                 }

@@ -49,14 +49,14 @@ namespace FetchAndProcess.FetcherAndProcessor
 
         private static void RunDatafetcherThread( Object args )
         {
-            foreach(var q in _appConfig.FetcherRecords)
+            foreach(var fetchRecord in _appConfig.FetcherRecords)
             {
-                var status = ThreadPool.QueueUserWorkItem(GoFetchData, q);
+                var status = ThreadPool.QueueUserWorkItem(GoFetchData, fetchRecord);
                 if(!status)
                 {
-                    log.FatalFormat("Failed to Queue Fetcher to Thread.. {0}", q.FetcherName);
+                    log.FatalFormat("Failed to Queue Fetcher to Thread.. {0}", fetchRecord.FetcherName);
                 }else{
-                    log.DebugFormat("Queued to Fetcher Thread.. :  {0}", q.FetcherName);
+                    log.DebugFormat("Queued to Fetcher Thread.. :  {0}", fetchRecord.FetcherName);
                 }
             }
             // A record whose work item fails to queue never signals, so this wait would block
