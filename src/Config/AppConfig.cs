@@ -68,8 +68,7 @@ namespace FetchAndProcess.Config
                 {
                     continue;
                 }
-                XmlAttribute configFile = processorNode.Attributes["configFile"];
-                ProcessorRecord procRec = new ProcessorRecord(bin.Dll, rec, configFile == null ? null : configFile.Value);
+                ProcessorRecord procRec = new ProcessorRecord(bin.Dll, rec);
 
                 // A processor joins the list of every fetcher named in its fetchers attribute.
                 foreach (string name in processorNode.GetAttribute("fetchers").Split(','))

@@ -227,7 +227,6 @@ namespace FetchAndProcess.FetcherAndProcessor
                         {
                             ReportSummaryIntf summaryObj = System.Activator.CreateInstance(AssemblyTypes[index]) as ReportSummaryIntf;
                             log.DebugFormat("End game ......Dynamically Invoking compute() on {0} ", AssemblyTypes[index].FullName);
-                            var cfgFile = procRec.ProcessConfigFile;
                             summaryObj.reportSummary();
                         }
                     }

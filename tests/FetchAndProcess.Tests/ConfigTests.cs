@@ -22,7 +22,7 @@ namespace FetchAndProcess.Tests
                 + "<Fetcher name='second' type='TextFile' file='f'/>"
                 + "<Fetcher name='untied' type='TextFile' file='f'/>"
                 + "</Fetchers><Processors>"
-                + "<Processor name='both' type='WordCount' fetchers='first, second' configFile='both.cfg'/>"
+                + "<Processor name='both' type='WordCount' fetchers='first, second'/>"
                 + "<Processor name='off' type='WordCount' active='false' fetchers='first'/>"
                 + "<Processor name='lost' type='NoSuchType' fetchers='first'/>"
                 + "</Processors>"));
@@ -31,7 +31,6 @@ namespace FetchAndProcess.Tests
             ProcessorRecord both = Assert.Single(cfg.getProcesserListAssociatedWithFetcher("first"));
             Assert.Same(both, Assert.Single(cfg.getProcesserListAssociatedWithFetcher("second")));
             Assert.Equal("both", both.processorConfig.ProcessorName);
-            Assert.Equal("both.cfg", both.ProcessConfigFile);
             Assert.Equal(typeof(WordCountProcessor).Assembly.Location, both.AssemblyDllName);
             Assert.Null(cfg.getProcesserListAssociatedWithFetcher("untied"));
             Assert.Null(cfg.appgeneralConfig.GetFetcherBin("NoSuchType"));
